@@ -1,3 +1,5 @@
+global using ECardLocation = JALVIBEXGameLogic.ECardLocation;
+global using EMoveFlag = JALVIBEXGameLogic.EMoveFlag;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Runtime.Serialization;
@@ -50,6 +52,24 @@ public class JALVIBEXGameLogic : MonoBehaviour
 	public string GameName = "GameName";
 
 	protected static JALVIBEXGameLogic instance = null;
+
+	/// <summary>
+	/// Each range is contiguous, as IsTableau and IsFoundation expect, and every value fits in the
+	/// byte that SmallMove keeps.
+	/// </summary>
+	public enum ECardLocation
+	{
+		Invalid, Reserve, Stock,
+		FoundationA, FoundationB, FoundationC, FoundationD,
+		TableauA, TableauB, TableauC, TableauD, TableauE, TableauF, TableauG, TableauH, TableauI,
+		TableauJ, TableauK, TableauL, TableauM, TableauN, TableauO, TableauP, TableauQ, TableauR,
+		TableauS, TableauT, TableauU, TableauV, TableauW, TableauX, TableauY, TableauZ,
+		FoundationStart = FoundationA, FoundationEnd = FoundationD,
+		TableauStart = TableauA, TableauEnd = TableauZ
+	}
+
+	[System.Flags]
+	public enum EMoveFlag { Undo = 1, Multiple = 2, Free = 4 }
 
 	[System.Serializable]
 	public class GameStateData

@@ -23,7 +23,7 @@ public class JALVIBEXReserve : MonoBehaviour, ICardLocation, IPointerDownHandler
     Vector2 GetSlotPosition(int slot) {
         float scale = canvas.transform.localScale.x;
         // Half the pile width in world units, e.g. width 300 at canvas scale 0.5 gives 75.
-        float parentWidth = rectTransform().rect.width / 2 * scale;
+        float parentWidth = this.rectTransform().rect.width / 2 * scale;
         // The prefab width is unscaled, so it is multiplied by the canvas scale below.
         float cardWidth = cardPrefab.rectTransform().rect.width;
         if(JALVIBEXSettingsManager.GetInstance().GetBool("klondike.draw3")) {
