@@ -78,6 +78,8 @@ public static class ExampleHost
 				EngineHost.Pause(true);
 				EngineHost.Pause(false);
 				break;
+			case "":
+				break;
 			case "quit":
 				EngineHost.Quit();
 				return false;

@@ -16,30 +16,19 @@ public class JALVIBEXCard : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 	public ECardLocation Location;
 	public bool interactible;
 	/// <summary>
-	/// The card back, shown while the card is face down.
+	/// The card's only children are the cards stacked on it, as the tableau columns expect.
 	/// </summary>
-	public GameObject back;
+	public bool IsFaceUp { get; set; }
 
 	public int Rank { get { return (ID - 1) % 13 + 1; } }
 	public ESuit Suit { get { return (ESuit)((ID - 1) / 13); } }
 	public EColor Color { get { return (Suit == ESuit.Diamonds || Suit == ESuit.Hearts) ? EColor.Red : EColor.Black; } }
-
-	public bool IsFaceUp
-	{
-		get { return faceUp; }
-		set
-		{
-			faceUp = value;
-			if (back != null) back.SetActive(!value);
-		}
-	}
 
 	/// <summary>
 	/// A tapped card that had no move, for TryMove.
 	/// </summary>
 	private static JALVIBEXCard selection;
 
-	private bool faceUp;
 	private bool dragging;
 	private Vector3 dragStart;
 	private Canvas canvas;
@@ -51,7 +40,7 @@ public class JALVIBEXCard : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
 	public void Flip()
 	{
-		IsFaceUp = !faceUp;
+		IsFaceUp = !IsFaceUp;
 	}
 
 	public static void ClearSelection()
@@ -74,7 +63,7 @@ public class JALVIBEXCard : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 
 	private bool AcceptsInput()
 	{
-		return JALVIBEXLayoutManager.GetInstance().IsInputEnabled() && interactible && faceUp;
+		return JALVIBEXLayoutManager.GetInstance().IsInputEnabled() && interactible && IsFaceUp;
 	}
 
 	// Unity sends OnPointerUp only to an object that took the OnPointerDown.
