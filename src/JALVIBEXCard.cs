@@ -15,9 +15,6 @@ public class JALVIBEXCard : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 	public byte ID;
 	public ECardLocation Location;
 	public bool interactible;
-	/// <summary>
-	/// The card's only children are the cards stacked on it, as the tableau columns expect.
-	/// </summary>
 	public bool IsFaceUp { get; set; }
 
 	public int Rank { get { return (ID - 1) % 13 + 1; } }
