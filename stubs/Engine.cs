@@ -65,15 +65,19 @@ namespace UnityEngine
 
 		public static void Pause(bool paused)
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (Runs(b)) Messages.Send(b, "OnApplicationPause", paused, true);
+			SendToAll("OnApplicationPause", paused);
 		}
 
 		public static void Quit()
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (Runs(b)) Messages.Send(b, "OnApplicationQuit", null, false);
+			SendToAll("OnApplicationQuit", null);
 			PlayerPrefs.Save();
+		}
+
+		static void SendToAll(string methodName, object argument)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+				if (Runs(b)) Messages.Send(b, methodName, argument, argument != null);
 		}
 
 		/// <summary>

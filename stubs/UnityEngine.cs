@@ -115,16 +115,7 @@ namespace UnityEngine
 		internal void Activate()
 		{
 			foreach (Component c in components.ToArray())
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || !activeInHierarchy) continue;
-				if (!mb.awoken)
-				{
-					mb.awoken = true;
-					Messages.Send(mb, "Awake", null, false);
-				}
-				if (mb.enabled && !mb.destroyed) Messages.Send(mb, "OnEnable", null, false);
-			}
+				if (c is MonoBehaviour && activeInHierarchy) Wake((MonoBehaviour)c);
 			foreach (Transform child in transform.children.ToArray())
 				if (child.gameObject.activeSelf) child.gameObject.Activate();
 		}
@@ -147,13 +138,19 @@ namespace UnityEngine
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = Attach((Component)Activator.CreateInstance(type));
-			if (activeInHierarchy && c is MonoBehaviour)
-			{
-				((MonoBehaviour)c).awoken = true;
-				Messages.Send(c, "Awake", null, false);
-				if (((MonoBehaviour)c).enabled && c) Messages.Send(c, "OnEnable", null, false);
-			}
+			if (activeInHierarchy && c is MonoBehaviour) Wake((MonoBehaviour)c);
 			return c;
+		}
+
+		// Awake once, then OnEnable on each activation.
+		static void Wake(MonoBehaviour mb)
+		{
+			if (!mb.awoken)
+			{
+				mb.awoken = true;
+				Messages.Send(mb, "Awake", null, false);
+			}
+			if (mb.enabled && !mb.destroyed) Messages.Send(mb, "OnEnable", null, false);
 		}
 
 		public T GetComponent<T>()
