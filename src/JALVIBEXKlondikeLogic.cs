@@ -56,6 +56,8 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 		// if they are not KlondikeSettings.
 		if(settings == null) settings = new KlondikeSettings();
 		klondikeSettings = settings as KlondikeSettings;
+		// A restored game shows or hides its score as its score type did at the deal.
+		GameObject.FindObjectOfType<JALVIBEXScoreCounter>().SetEnabled(!(klondikeSettings.scoreType == KlondikeScoreType.None));
 		shufflingCards = new ShufflingCards();
 	}
 	

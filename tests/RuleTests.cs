@@ -21,6 +21,13 @@ public class RuleTests : SceneTest
 	}
 
 	[Fact]
+	public void RestoredGameWithoutScoreKeepsItHidden()
+	{
+		Start(0, false, "TableauA: #KD AS");
+		Assert.DoesNotContain("Score", Board());
+	}
+
+	[Fact]
 	public void VegasStartsAtMinus52WithoutRevealBonusOrTimePenalty()
 	{
 		Start(2, false, "TableauA: #KD AS", "TableauB: #2S 3D");
