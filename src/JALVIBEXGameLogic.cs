@@ -283,9 +283,8 @@ public class JALVIBEXGameLogic : MonoBehaviour
 		data.undoList = moveBuffer;
 		
 		BinaryFormatter bf = new BinaryFormatter();
-		FileStream fs = File.Create(filePath);
-		bf.Serialize(fs, data);
-		fs.Close();
+		using (FileStream fs = File.Create(filePath))
+			bf.Serialize(fs, data);
 		saveData = data;
 	}
 
@@ -296,9 +295,18 @@ public class JALVIBEXGameLogic : MonoBehaviour
 		{
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new SaveGameBinder();
-			FileStream fs = File.Open(filePath, FileMode.Open);
-			saveData = (GameStateData)bf.Deserialize(fs);
-			fs.Close();
+			// A save that can't be read, or that names a type the binder refuses, is passed over
+			// and a new game is dealt.
+			try
+			{
+				using (FileStream fs = File.Open(filePath, FileMode.Open))
+					saveData = (GameStateData)bf.Deserialize(fs);
+			}
+			catch (SerializationException e)
+			{
+				Debug.Log("Unreadable save: " + e.Message);
+				return;
+			}
 			
 			FindObjectOfType<JALVIBEXTimer>().Seconds = saveData.time;
 			FindObjectOfType<JALVIBEXScoreCounter>().SetScore(saveData.score);

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
@@ -64,15 +63,20 @@ public class RuleTests : SceneTest
 	}
 
 	[Fact]
-	public void SaveNamingAnOutsideTypeIsRefused()
+	public void SaveNamingAnOutsideTypeOrTruncatedIsPassedOverForANewDeal()
 	{
 		Directory.CreateDirectory(dir);
-		using (FileStream fs = File.Create(Path.Combine(dir, "gameState.sav")))
+		string file = Path.Combine(dir, "gameState.sav");
+		using (FileStream fs = File.Create(file))
 			new BinaryFormatter().Serialize(fs, new Hashtable());
+		Start();
+		Assert.Equal(24, Pile("Stock").Split(' ').Length);
+		Start("TableauA: #KD AS");
 		EngineHost.UnloadScene();
-		Application.persistentDataPath = dir;
-		Assert.Throws<SerializationException>(() => KlondikeScene.Build());
-		EngineHost.UnloadScene();
+		File.WriteAllBytes(file, File.ReadAllBytes(file)[..300]);
+		Start();
+		Assert.Equal(24, Pile("Stock").Split(' ').Length);
+		Assert.Contains("Moves 0", Board());
 	}
 
 	[Fact]
