@@ -72,7 +72,6 @@ public class RuleTests : SceneTest
 		Start();
 		Assert.Equal(24, Pile("Stock").Split(' ').Length);
 		Start("TableauA: #KD AS");
-		EngineHost.UnloadScene();
 		File.WriteAllBytes(file, File.ReadAllBytes(file)[..300]);
 		Start();
 		Assert.Equal(24, Pile("Stock").Split(' ').Length);
