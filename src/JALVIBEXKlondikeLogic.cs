@@ -388,21 +388,20 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 	}
 
 	/// <summary>
-	/// Counts buffered moves whose destination equals 2, compared against the ECardLocation values
-	/// used elsewhere; if the enum numbering changes, this count changes with it.
+	/// Counts the buffered moves that returned the reserve to the stock.
 	/// </summary>
-	int GetCycleCount()	{ return moveBuffer.FindAll(m => m.destination == 2).Count; }
+	int GetCycleCount()	{ return moveBuffer.FindAll(m => m.destination == (byte)ECardLocation.Stock).Count; }
 	
 	void OnUndo(object move)
 	{
 		if (klondikeSettings.scoreType != KlondikeScoreType.Vegas) return;
 		if ((move as Move).source != ECardLocation.Stock) return;
 			JALVIBEXStock stock = GameObject.FindObjectOfType<JALVIBEXStock>();
-			int cyclecount = GetCycleCount();
+			int cycleCount = GetCycleCount();
 			// After undoing a stock move in Vegas, the stock is re-enabled while the cycle count
 			// is below 3 for draw three or below 1 for draw one.
-			int rarity = klondikeSettings.draw3 ? 3 : 1;
-			stock.SetStockEnabled(cyclecount < rarity);
+			int cycleLimit = klondikeSettings.draw3 ? 3 : 1;
+			stock.SetStockEnabled(cycleCount < cycleLimit);
 	}
 	
 	public override List<Move> GetValidMoves(JALVIBEXCard card)
