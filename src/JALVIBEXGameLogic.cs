@@ -119,7 +119,7 @@ public class JALVIBEXGameLogic : MonoBehaviour
 		/// </summary>
 		public SmallMove Compress()
 		{
-			return new SmallMove(){source=(byte)(int)source, destination=(byte)(int)destination, cardID=(byte)cardID, score=score, flags=flags};
+			return new SmallMove(){source=(byte)source, destination=(byte)destination, cardID=(byte)cardID, score=score, flags=flags};
 		}
 	}
 
@@ -524,8 +524,8 @@ public class JALVIBEXGameLogic : MonoBehaviour
 		move.score = ClampScore(move.score);
 		canvas.BroadcastMessage("OnScoreChange", move.score);
 		// Free moves do not count as player moves for listeners.
-		if (!EMoveFlag.Free.IsSet(move.flags)) canvas.BroadcastMessage("OnPerformMove", move as Move, SendMessageOptions.DontRequireReceiver);
-		if (EMoveFlag.Undo.IsSet(move.flags)) canvas.BroadcastMessage("OnUndo", move as Move, SendMessageOptions.DontRequireReceiver);
+		if (!EMoveFlag.Free.IsSet(move.flags)) canvas.BroadcastMessage("OnPerformMove", move, SendMessageOptions.DontRequireReceiver);
+		if (EMoveFlag.Undo.IsSet(move.flags)) canvas.BroadcastMessage("OnUndo", move, SendMessageOptions.DontRequireReceiver);
 
 		if (!autocompletePrompted && CanAutocomplete())
 		{

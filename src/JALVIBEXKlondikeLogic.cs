@@ -461,7 +461,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 				   (endCard != null && endCard.Suit == card.Suit &&
 				   endCard.Rank == (card.Rank - 1)))
 				{
-					moveList.Add(new Move(source, piles[i].GetLocationEnum(), vegas? 5 : 10, (int)card.ID));
+					moveList.Add(new Move(source, piles[i].GetLocationEnum(), vegas? 5 : 10, card.ID));
 				}
 			}
 			
@@ -474,7 +474,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 				if((endCard == null && card.Rank == 13) || 
 				   (endCard != null && endCard.Rank == (card.Rank + 1) && endCard.Color != card.Color))
 				{
-					moveList.Add(new Move(source, columns[i].GetLocationEnum(), vegas? 0 : 5, (int)card.ID));
+					moveList.Add(new Move(source, columns[i].GetLocationEnum(), vegas? 0 : 5, card.ID));
 				}
 			}
 		}
@@ -507,7 +507,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 					   (endCard != null && endCard.Suit == card.Suit &&
 					     endCard.Rank == (card.Rank - 1)))
 					{
-						moveList.Add(new Move(source, piles[i].GetLocationEnum(), points,(int)card.ID));
+						moveList.Add(new Move(source, piles[i].GetLocationEnum(), points,card.ID));
 					}
 				}
 			}
@@ -518,7 +518,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 				if((endCard == null && card.Rank == 13) ||
 			       (endCard != null && endCard.Rank == (card.Rank + 1) && endCard.Color != card.Color))
 				{
-					moveList.Add(new Move(source, columns[i].GetLocationEnum(), vegas? 0 : revealBonus, (int)card.ID));
+					moveList.Add(new Move(source, columns[i].GetLocationEnum(), vegas? 0 : revealBonus, card.ID));
 				}
 			}
 		}
@@ -536,7 +536,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 				{
 					if (foundationPiles[i].GetCardCount() == 0)
 					{
-						moveList.Add(new Move(source, foundationPiles[i].GetLocationEnum(), 0, (int)card.ID, JALVIBEXGameLogic.EMoveFlag.Free.Value()));
+						moveList.Add(new Move(source, foundationPiles[i].GetLocationEnum(), 0, card.ID, JALVIBEXGameLogic.EMoveFlag.Free.Value()));
 					}
 				}
 			}
@@ -551,7 +551,7 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 						// Moves back off a foundation cost points: -15 in Standard, -5 in Vegas.
 						// They are put at the front of the list, and this branch returns before
 						// the score sort below.
-						moveList.Insert(0, new Move(source, columns[i].GetLocationEnum(), vegas? -5 : -15, (int)card.ID));
+						moveList.Insert(0, new Move(source, columns[i].GetLocationEnum(), vegas? -5 : -15, card.ID));
 					}
 				}
 			}

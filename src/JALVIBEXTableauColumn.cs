@@ -40,7 +40,7 @@ public class JALVIBEXTableauColumn :  MonoBehaviour, ICardLocation, IPointerDown
 		get { return columnIndex; }
 		// The column index is an offset from TableauA, so index 2 maps to TableauA + 2. Indexes
 		// must stay within the TableauA..TableauZ range that IsTableau checks.
-		set{ columnIndex = value; cardLocation = (ECardLocation)(ECardLocation.TableauA + value); }
+		set{ columnIndex = value; cardLocation = ECardLocation.TableauA + value; }
 	}
 		
 	public float faceDownSeparation = 20.0f;
