@@ -392,14 +392,14 @@ public class JALVIBEXGameLogic : MonoBehaviour
 		card.interactible = false;
 		// Cards stacked above the moving card are children in its chain. They move with it and are
 		// transferred one by one in order.
-		while (t.transform.childCount > 0)
+		while (t.childCount > 0)
 		{
-			t = t.transform.GetChild(0);
-			JALVIBEXCard card2 = t.GetComponent<JALVIBEXCard>();
-			card2.interactible = false;
-			sourceLoc.RemoveCard(card2);
-			destLoc.AddCard(card2);
-			card2.Location = destLoc.GetLocationEnum();
+			t = t.GetChild(0);
+			JALVIBEXCard stackedCard = t.GetComponent<JALVIBEXCard>();
+			stackedCard.interactible = false;
+			sourceLoc.RemoveCard(stackedCard);
+			destLoc.AddCard(stackedCard);
+			stackedCard.Location = destLoc.GetLocationEnum();
 		}
 	}
 

@@ -152,11 +152,11 @@ public class JALVIBEXKlondikeLogic : JALVIBEXGameLogic
 		                                  {
 			if(result)
 			{
-				var dialogobject= GameObject.Find("DealDialog");
+				var dialogObject = GameObject.Find("DealDialog");
 
-				JALVIBEXDialog deald  = (JALVIBEXDialog)dialogobject.GetComponent(typeof(JALVIBEXDialog));
+				JALVIBEXDialog dealDialog = (JALVIBEXDialog)dialogObject.GetComponent(typeof(JALVIBEXDialog));
 
-				deald.Show();
+				dealDialog.Show();
 			
 			}
 		});

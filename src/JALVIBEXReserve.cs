@@ -23,17 +23,17 @@ public class JALVIBEXReserve : MonoBehaviour, ICardLocation, IPointerDownHandler
     Vector2 GetSlotPosition(int slot) {
         float scale = canvas.transform.localScale.x;
         // Half the pile width in world units, e.g. width 300 at canvas scale 0.5 gives 75.
-        float parentWidth = this.rectTransform().rect.width / 2 * scale;
+        float halfWidth = this.rectTransform().rect.width / 2 * scale;
         // The prefab width is unscaled, so it is multiplied by the canvas scale below.
         float cardWidth = cardPrefab.rectTransform().rect.width;
         if(JALVIBEXSettingsManager.GetInstance().GetBool("klondike.draw3")) {
             switch(slot) {
                 default:
-                    return new Vector2(transform.position.x + parentWidth - cardWidth * scale / 2, transform.position.y);
+                    return new Vector2(transform.position.x + halfWidth - cardWidth * scale / 2, transform.position.y);
                 case (1):
                     return transform.position.ToVector2();
                 case (0):
-                    return new Vector2(transform.position.x - parentWidth + cardWidth * scale / 2, transform.position.y);
+                    return new Vector2(transform.position.x - halfWidth + cardWidth * scale / 2, transform.position.y);
             }
         }
         else
@@ -92,9 +92,9 @@ public class JALVIBEXReserve : MonoBehaviour, ICardLocation, IPointerDownHandler
         // Only when slots 0 to 2 are already filled; with fewer cards the newcomer takes a free
         // slot.
         if(cards.Count > 2) {
-            float animTime = JALVIBEXSettingsManager.GetInstance().GetAnimationScale();
-            cards[cards.Count - 1].transform.DOMove(GetSlotPosition(1).ToVector3(0), 0.25f * animTime);
-            cards[cards.Count - 2].transform.DOMove(GetSlotPosition(0).ToVector3(0), 0.25f * animTime);
+            float animationScale = JALVIBEXSettingsManager.GetInstance().GetAnimationScale();
+            cards[cards.Count - 1].transform.DOMove(GetSlotPosition(1).ToVector3(0), 0.25f * animationScale);
+            cards[cards.Count - 2].transform.DOMove(GetSlotPosition(0).ToVector3(0), 0.25f * animationScale);
         }
         cards.Add(card);
     }

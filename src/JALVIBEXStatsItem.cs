@@ -17,8 +17,8 @@ public class JALVIBEXStatsItem : MonoBehaviour
     private void OnEnable ()
     {
         // A pref that was never saved shows as 0.
-        int score = PlayerPrefs.GetInt (targetPref, 0);
-        text.text = formatTime ? JALVIBEXTimer.FormatTime (score) : score.ToString ();
+        int value = PlayerPrefs.GetInt (targetPref, 0);
+        text.text = formatTime ? JALVIBEXTimer.FormatTime (value) : value.ToString ();
     }
 
     /// <summary>

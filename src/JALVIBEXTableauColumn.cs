@@ -150,9 +150,9 @@ public class JALVIBEXTableauColumn :  MonoBehaviour, ICardLocation, IPointerDown
 			{
                 JALVIBEXDealer dealer = GameObject.FindObjectOfType<JALVIBEXDealer>();
                 byte id = flipTimes[currentMove.moveID];
-                JALVIBEXCard card2 = dealer.GetCardByID(id);
+                JALVIBEXCard flippedCard = dealer.GetCardByID(id);
                 flipTimes.Remove(currentMove.moveID);
-                if (card2.IsFaceUp) card2.Flip();
+                if (flippedCard.IsFaceUp) flippedCard.Flip();
 			}
 		}
 		cards.Add(card);

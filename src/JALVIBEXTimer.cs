@@ -36,11 +36,11 @@ public class JALVIBEXTimer :  MonoBehaviour
 
 	private void Start()
 	{
-		var timePen = JALVIBEXGameLogic.GetInstance().GetTimePenaltyInterval();
-		nextPenaltyTime = secondsElapsed + timePen;
+		var penaltyInterval = JALVIBEXGameLogic.GetInstance().GetTimePenaltyInterval();
+		nextPenaltyTime = secondsElapsed + penaltyInterval;
         // Rounds down to a multiple of the interval. With interval 100 and 250 seconds restored,
         // the next penalty falls at 300.
-        nextPenaltyTime -= nextPenaltyTime % timePen;
+        nextPenaltyTime -= nextPenaltyTime % penaltyInterval;
 		
 		UpdateText();
 		
