@@ -119,7 +119,7 @@ public class LayoutData : ScriptableObject
 
     public void AddElement(RectTransform rt)
     {
-                                LayoutElement le = new LayoutElement();
+        LayoutElement le = new LayoutElement();
         le.name = rt.gameObject.name;
         le.anchoredPosition3D = rt.anchoredPosition3D;
         le.anchorMax = rt.anchorMax;
